@@ -98,8 +98,9 @@ namespace utilitytools
             if (serialPort.IsOpen)
                 serialPort.Close();
             serialPort.Open();
-            // This returns the configured buffer size, not the count of bytes waiting.
-            return serialPort.ReadBufferSize;
+            int nbytes = serialPort.BytesToRead;
+            serialPort.Close();
+            return nbytes;
         }
         public byte[] convertToByteArray(string command )
         {

@@ -25,6 +25,15 @@ public class SerialLineTests
     }
 
     [Fact]
+    public void byteAtPortCountsTheWaitingReplyAndClosesThePort()
+    {
+        com.writeCommand(frameOf("abc"), port);
+        Thread.Sleep(1000);
+        Assert.Equal(4 + 3, com.byteAtPort(port));
+        Assert.Equal("abc", com.readCommand(port));
+    }
+
+    [Fact]
     public void writeReadReturnsTheReply()
     {
         Assert.Equal("T:1 V:2", com.writeRead(frameOf("T:1 V:2"), port));
