@@ -173,8 +173,6 @@ namespace utilitytools
                 laBook = xlApp.Workbooks.Add(misValue);
                 laSheet = laBook.Sheets[1];
                 laSheet.Name = "ServoMotor " + servoType + " " + partNumber;
-                laBook = xlApp.Workbooks.Open(path + "/ServoMotor" + today + "/ServoMotor " + servoType + " " + partNumber, misValue, misValue, misValue, misValue, misValue,
-                misValue, misValue, misValue, misValue, misValue, misValue, misValue, misValue, misValue);
                 laSheet.Cells[1, misValue][1].Value = "Test Type";
                 laSheet.Columns[1, misValue].ColumnWidth = 50;
             }
