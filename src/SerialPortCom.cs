@@ -6,6 +6,7 @@ using Excel = Microsoft.Office.Interop.Excel;
 using System.Reflection;
 using System.IO;
 using System.IO.Ports;
+using System.Globalization;
 
 namespace utilitytools
 {
@@ -42,7 +43,7 @@ namespace utilitytools
             if (!serialPort.IsOpen)
                 serialPort.Open();
             int nbytes = serialPort.BytesToRead;
-            byte[] buffer = new byte[nbytes + 1];
+            byte[] buffer = new byte[Math.Max(nbytes + 1, 3)];
             serialPort.Read(buffer, 0, nbytes);
             // Byte 2 of the reply holds the payload length, and the payload starts at byte 4.
             byte[] data = new byte[(int)buffer[2]];
@@ -75,13 +76,13 @@ namespace utilitytools
                 byte[] array = command.Split(' ').Select(s => Convert.ToByte(s, 16)).ToArray();
                 serialPort.Write(array, 0, array.Length);
             }
-            catch (Exception e) { throw e; }
+            catch (Exception e) { serialPort.Close(); throw e; }
             finally { }
             // The wait lets the drive's reply arrive. Only bytes already received when BytesToRead
             // is read are taken.
             System.Threading.Thread.Sleep(3000);
             int nbytes = serialPort.BytesToRead;
-            byte[] buffer = new byte[nbytes + 1];
+            byte[] buffer = new byte[Math.Max(nbytes + 1, 3)];
             serialPort.Read(buffer, 0, nbytes);
             // Uses the same reply layout as readCommand: length at byte 2, payload from byte 4.
             byte[] data = new byte[(int)buffer[2]];
@@ -145,12 +146,12 @@ namespace utilitytools
                     e[n-1] = i; n++; 
                 }
             }
-            result[0] = Math.Abs(double.Parse(str.Substring(s[0], e[0] - s[0] + 1)));
-            result[1] = Math.Abs(double.Parse(str.Substring(s[1], e[1] - s[1] + 1)));
-            result[2] = Math.Abs(double.Parse(str.Substring(s[2], e[2] - s[2] + 1)));
+            result[0] = Math.Abs(double.Parse(str.Substring(s[0], e[0] - s[0] + 1), CultureInfo.InvariantCulture));
+            result[1] = Math.Abs(double.Parse(str.Substring(s[1], e[1] - s[1] + 1), CultureInfo.InvariantCulture));
+            result[2] = Math.Abs(double.Parse(str.Substring(s[2], e[2] - s[2] + 1), CultureInfo.InvariantCulture));
             // The D field keeps its sign, while the other four are made absolute.
-            result[3] = double.Parse(str.Substring(s[3], e[3] - s[3] + 1));
-            result[4] = Math.Abs(double.Parse(str.Substring(s[4], e[4] - s[4] + 1)));
+            result[3] = double.Parse(str.Substring(s[3], e[3] - s[3] + 1), CultureInfo.InvariantCulture);
+            result[4] = Math.Abs(double.Parse(str.Substring(s[4], e[4] - s[4] + 1), CultureInfo.InvariantCulture));
             return result;
         }
         public string saveToExcel(string path, string pathRef, string servoType, string partNumber, bool isRow, int _i, int _j, string[] contents)
@@ -167,7 +168,7 @@ namespace utilitytools
             string today = thisDay.ToString().Replace("/", "_").Replace(":", "-");
             // When no workbook exists under the pathRef folder, a new dated folder is started for
             // it.
-            if (File.Exists(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber) == false)
+            if (File.Exists(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber + ".xlsx") == false)
             { 
                 Directory.CreateDirectory(path + "/ServoMotor" + today);
                 laBook = xlApp.Workbooks.Add(misValue);
@@ -178,7 +179,7 @@ namespace utilitytools
             }
             else
             {
-                laBook = xlApp.Workbooks.Open(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber, misValue, misValue, misValue, misValue, misValue,
+                laBook = xlApp.Workbooks.Open(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber + ".xlsx", misValue, misValue, misValue, misValue, misValue,
                      misValue, misValue, misValue, misValue, misValue, misValue, misValue, misValue, misValue);
                 laSheet = laBook.Worksheets[1];
             }
@@ -195,11 +196,13 @@ namespace utilitytools
                 for (int i = 0; i < contents.Length; i++)
                     laSheet.Cells[_j, misValue][_i + i].Value = contents[i];
             }
-            if (File.Exists(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber) == false)
+            if (File.Exists(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber + ".xlsx") == false)
             {
-                laBook.SaveAs(path + "/ServoMotor" + today + "/ServoMotor " + servoType + " " + partNumber, misValue, misValue, misValue, misValue,
+                laBook.SaveAs(path + "/ServoMotor" + today + "/ServoMotor " + servoType + " " + partNumber + ".xlsx", misValue, misValue, misValue, misValue,
                misValue,
               Excel.XlSaveAsAccessMode.xlNoChange, misValue, misValue, misValue, misValue, misValue);
+                laBook.Close(misValue, misValue, misValue);
+                xlApp.Quit();
                 // The returned folder tag is meant to be passed back as pathRef so later calls
                 // reopen the same workbook.
                 return today;
@@ -208,6 +211,7 @@ namespace utilitytools
             {
                 laBook.Save();
                 laBook.Close(misValue, misValue, misValue);
+                xlApp.Quit();
                 return pathRef;
             }
 

@@ -22,6 +22,7 @@ public class SerialLineTests
         com.writeCommand(frameOf("hello"), port);
         Thread.Sleep(1000);
         Assert.Equal("hello", com.readCommand(port));
+        Assert.Equal("", com.readCommand(port));
     }
 
     [Fact]
@@ -37,6 +38,7 @@ public class SerialLineTests
     public void writeReadReturnsTheReply()
     {
         Assert.Equal("T:1 V:2", com.writeRead(frameOf("T:1 V:2"), port));
+        Assert.Equal("", com.writeRead("00", port));
     }
 
     [Fact]

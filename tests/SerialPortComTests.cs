@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using utilitytools;
 using Xunit;
 
@@ -23,6 +24,8 @@ public class SerialPortComTests
     [Fact]
     public void ReadKeepsSignOfDAndMakesOthersAbsolute()
     {
+        Assert.Equal(new double[] { 1.5, 2, 3, -4, 5 }, com.Read("T:1.5 V:-2 I:3 D:-4 S:5"));
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Assert.Equal(new double[] { 1.5, 2, 3, -4, 5 }, com.Read("T:1.5 V:-2 I:3 D:-4 S:5"));
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Microsoft Excel (a host program; its interop assembly is not served here).
 // It holds only what SerialPortCom.saveToExcel calls, and keeps a workbook's first sheet in a
 // plain text file: the sheet's name on the first line, then one line per row, cells split by tabs.
+// Like Excel, SaveAs adds the workbook extension .xlsx to a name that has none.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -15,6 +16,9 @@ namespace Microsoft.Office.Interop.Excel
     public class Application
     {
         public Workbooks Workbooks { get; } = new Workbooks();
+        public void Quit()
+        {
+        }
     }
 
     public class Workbooks
@@ -58,7 +62,7 @@ namespace Microsoft.Office.Interop.Excel
         public Sheets Worksheets => Sheets;
         public void SaveAs(string fileName, params object[] options)
         {
-            this.fileName = fileName;
+            this.fileName = Path.HasExtension(fileName) ? fileName : fileName + ".xlsx";
             Save();
         }
         public void Save()
