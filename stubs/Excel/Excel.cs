@@ -1,7 +1,6 @@
 // Stand-in for Microsoft Excel (a host program; its interop assembly is not served here).
 // It holds only what SerialPortCom.saveToExcel calls, and keeps a workbook's first sheet in a
 // plain text file: the sheet's name on the first line, then one line per row, cells split by tabs.
-// Like Excel, SaveAs adds the workbook extension .xlsx to a name that has none.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -62,7 +61,7 @@ namespace Microsoft.Office.Interop.Excel
         public Sheets Worksheets => Sheets;
         public void SaveAs(string fileName, params object[] options)
         {
-            this.fileName = Path.HasExtension(fileName) ? fileName : fileName + ".xlsx";
+            this.fileName = fileName;
             Save();
         }
         public void Save()
