@@ -157,8 +157,8 @@ namespace utilitytools
         public string saveToExcel(string path, string pathRef, string servoType, string partNumber, bool isRow, int _i, int _j, string[] contents)
         {
 
-            Microsoft.Office.Interop.Excel.Workbook laBook = null;
-            Microsoft.Office.Interop.Excel.Worksheet laSheet = null;
+            Microsoft.Office.Interop.Excel.Workbook xlWorkBook = null;
+            Microsoft.Office.Interop.Excel.Worksheet xlWorkSheet = null;
 
             object misValue = System.Reflection.Missing.Value;
             Microsoft.Office.Interop.Excel.Application xlApp = new Microsoft.Office.Interop.Excel.Application(); ;
@@ -171,37 +171,37 @@ namespace utilitytools
             if (File.Exists(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber + ".xlsx") == false)
             { 
                 Directory.CreateDirectory(path + "/ServoMotor" + today);
-                laBook = xlApp.Workbooks.Add(misValue);
-                laSheet = laBook.Sheets[1];
-                laSheet.Name = "ServoMotor " + servoType + " " + partNumber;
-                laSheet.Cells[1, misValue][1].Value = "Test Type";
-                laSheet.Columns[1, misValue].ColumnWidth = 50;
+                xlWorkBook = xlApp.Workbooks.Add(misValue);
+                xlWorkSheet = xlWorkBook.Sheets[1];
+                xlWorkSheet.Name = "ServoMotor " + servoType + " " + partNumber;
+                xlWorkSheet.Cells[1, misValue][1].Value = "Test Type";
+                xlWorkSheet.Columns[1, misValue].ColumnWidth = 50;
             }
             else
             {
-                laBook = xlApp.Workbooks.Open(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber + ".xlsx", misValue, misValue, misValue, misValue, misValue,
+                xlWorkBook = xlApp.Workbooks.Open(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber + ".xlsx", misValue, misValue, misValue, misValue, misValue,
                      misValue, misValue, misValue, misValue, misValue, misValue, misValue, misValue, misValue);
-                laSheet = laBook.Worksheets[1];
+                xlWorkSheet = xlWorkBook.Worksheets[1];
             }
             // With isRow, contents go into consecutive rows starting at _j. Otherwise they go into
             // consecutive columns starting at _i.
             if (isRow == true)
             {
                 for (int i = 0; i < contents.Length; i++)
-                    laSheet.Cells[_j + i, misValue][_i].Value = contents[i];
+                    xlWorkSheet.Cells[_j + i, misValue][_i].Value = contents[i];
 
             }
             else
             {
                 for (int i = 0; i < contents.Length; i++)
-                    laSheet.Cells[_j, misValue][_i + i].Value = contents[i];
+                    xlWorkSheet.Cells[_j, misValue][_i + i].Value = contents[i];
             }
             if (File.Exists(path + "/ServoMotor" + pathRef + "/ServoMotor " + servoType + " " + partNumber + ".xlsx") == false)
             {
-                laBook.SaveAs(path + "/ServoMotor" + today + "/ServoMotor " + servoType + " " + partNumber + ".xlsx", misValue, misValue, misValue, misValue,
+                xlWorkBook.SaveAs(path + "/ServoMotor" + today + "/ServoMotor " + servoType + " " + partNumber + ".xlsx", misValue, misValue, misValue, misValue,
                misValue,
               Excel.XlSaveAsAccessMode.xlNoChange, misValue, misValue, misValue, misValue, misValue);
-                laBook.Close(misValue, misValue, misValue);
+                xlWorkBook.Close(misValue, misValue, misValue);
                 xlApp.Quit();
                 // The returned folder tag is meant to be passed back as pathRef so later calls
                 // reopen the same workbook.
@@ -209,8 +209,8 @@ namespace utilitytools
             }
             else
             {
-                laBook.Save();
-                laBook.Close(misValue, misValue, misValue);
+                xlWorkBook.Save();
+                xlWorkBook.Close(misValue, misValue, misValue);
                 xlApp.Quit();
                 return pathRef;
             }
