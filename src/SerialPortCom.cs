@@ -46,7 +46,7 @@ namespace utilitytools
             byte[] buffer = new byte[Math.Max(nbytes + 1, 3)];
             serialPort.Read(buffer, 0, nbytes);
             // Byte 2 of the reply holds the payload length, and the payload starts at byte 4.
-            byte[] data = new byte[(int)buffer[2]];
+            byte[] data = new byte[buffer[2]];
             for (int i = 4; i < 4 + buffer[2]; i++)
                 data[i - 4] = buffer[i];
             serialPort.Close();
@@ -77,7 +77,6 @@ namespace utilitytools
                 serialPort.Write(array, 0, array.Length);
             }
             catch (Exception e) { serialPort.Close(); throw e; }
-            finally { }
             // The wait lets the drive's reply arrive. Only bytes already received when BytesToRead
             // is read are taken.
             System.Threading.Thread.Sleep(3000);
@@ -85,7 +84,7 @@ namespace utilitytools
             byte[] buffer = new byte[Math.Max(nbytes + 1, 3)];
             serialPort.Read(buffer, 0, nbytes);
             // Uses the same reply layout as readCommand: length at byte 2, payload from byte 4.
-            byte[] data = new byte[(int)buffer[2]];
+            byte[] data = new byte[buffer[2]];
             int index = 4;
             for (; index < 4 + buffer[2]; index++)
                 data[index - 4] = buffer[index];
@@ -161,7 +160,7 @@ namespace utilitytools
             Microsoft.Office.Interop.Excel.Worksheet xlWorkSheet = null;
 
             object misValue = System.Reflection.Missing.Value;
-            Microsoft.Office.Interop.Excel.Application xlApp = new Microsoft.Office.Interop.Excel.Application(); ;
+            Microsoft.Office.Interop.Excel.Application xlApp = new Microsoft.Office.Interop.Excel.Application();
             DateTime thisDay = DateTime.Now;
             // "/" and ":" from the timestamp are replaced because they cannot appear in a folder
             // name.
